@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Cylaza.Mediware.CAS.Domain;
+using Cylaza.Sysatro.CAS.Domain;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI;
@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 
 public partial class OP_OPBilling : System.Web.UI.Page
 {
-    Cylaza.Mediware.CAS.Domain.OPBillBLL OPBillBLL = new Cylaza.Mediware.CAS.Domain.OPBillBLL();
+    Cylaza.Sysatro.CAS.Domain.OPBillBLL OPBillBLL = new Cylaza.Sysatro.CAS.Domain.OPBillBLL();
     decimal decimalCount = 0;
     GenFunction _genFun = new GenFunction();
     private string FinYr;
