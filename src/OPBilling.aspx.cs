@@ -575,4 +575,67 @@ public partial class OP_OPBilling : System.Web.UI.Page
         _genFun.RunScript(this, "patient();", true);
         
     }
+
+    /// <summary>
+    /// Shows a saved bill and its lines; an unknown serial number leaves the page as it was.
+    /// </summary>
+    private void LoadBilledDeatils(string rpcslno, string id)
+    {
+        DataTable dtbBill = OPBillBLL.GetBill(rpcslno);
+        if (dtbBill.Rows.Count == 0)
+        {
+            return;
+        }
+        DataRow drBill = dtbBill.Rows[0];
+        lblBillNo.InnerText = drBill["RPC_NO"].ToString();
+        lblBillDate.InnerText = Convert.ToDateTime(drBill["RPC_DATE"].ToString()).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+        ddlBill.SelectedValue = drBill["RPC_TYPE"].ToString();
+        txtPatientID.Value = drBill["RPC_PTNO"].ToString();
+        hdptno.Value = txtPatientID.Value;
+        hidPtId.Value = string.IsNullOrEmpty(id) ? txtPatientID.Value : id;
+        if (ddlBill.SelectedValue == "R")
+        {
+            txtCustomer.Value = drBill["CUC_NAME"].ToString();
+            hidCustCode.Value = drBill["RPC_CUCODE"].ToString();
+        }
+        DataTable dtbLines = OPBillBLL.GetBillLines(rpcslno);
+        RptProcedReq.DataSource = dtbLines;
+        RptProcedReq.DataBind();
+        decimal gross = 0, discount = 0, net = 0;
+        foreach (DataRow dr in dtbLines.Rows)
+        {
+            gross += Convert.ToDecimal(dr["Units"]) * Convert.ToDecimal(dr["Rate"]);
+            discount += Convert.ToDecimal(dr["DiscAmt"]);
+            net += Convert.ToDecimal(dr["NetAmt"]);
+        }
+        lblGross.InnerHtml = Strings.FormatNumber(gross, Convert.ToInt32(decimalCount), TriState.UseDefault, TriState.UseDefault, TriState.False);
+        lblDiscount.InnerHtml = Strings.FormatNumber(discount, Convert.ToInt32(decimalCount), TriState.UseDefault, TriState.UseDefault, TriState.False);
+        lblNet.InnerHtml = Strings.FormatNumber(net, Convert.ToInt32(decimalCount), TriState.UseDefault, TriState.UseDefault, TriState.False);
+        if (ddlBill.SelectedValue == "R")
+        {
+            lblCreditAmount.InnerHtml = lblNet.InnerHtml;
+        }
+        else
+        {
+            lblPatientPay.InnerHtml = lblNet.InnerHtml;
+        }
+    }
+
+    /// <summary>
+    /// Loads the bill whose serial number is in hidrpcslno.
+    /// </summary>
+    protected void setsearchvalueBtn_Click(object sender, EventArgs e)
+    {
+        LoadBilledDeatils(hidrpcslno.Value, "");
+    }
+
+    /// <summary>
+    /// The settlement fields stay disabled until a patient or bill is loaded.
+    /// </summary>
+    private void DisableControls()
+    {
+        txtcashsettle.Disabled = true;
+        txtcashPOP.Disabled = true;
+        txtpatpayPOP.Disabled = true;
+    }
 }
