@@ -94,6 +94,11 @@ namespace Cylaza.Sysatro.CAS.Domain
         {
             return SqlHelper.ExecuteDataTable("SELECT OPC_MODIFYRATE_BILLING FROM OPPARAM");
         }
+
+        public DataTable GetPatient(string ptno)
+        {
+            return SqlHelper.ExecuteDataTable("SELECT PT_NAME, CUC_CODE, CUC_NAME FROM PATIENT LEFT JOIN CUSTOMER ON CUC_CODE = PT_CUCODE WHERE PT_NO = @p0", ptno);
+        }
     }
 
     public class OPBillBLL

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
@@ -637,5 +638,19 @@ public partial class OP_OPBilling : System.Web.UI.Page
         txtcashsettle.Disabled = true;
         txtcashPOP.Disabled = true;
         txtpatpayPOP.Disabled = true;
+    }
+
+    /// <summary>
+    /// The patient's name and insurer for patient() in the client script; null for an unknown number.
+    /// </summary>
+    [System.Web.Services.WebMethod]
+    public static Dictionary<string, string> GetPatient(string ptno)
+    {
+        DataTable dtbl = new RegistrationBLL().GetPatient(ptno);
+        if (dtbl.Rows.Count == 0)
+        {
+            return null;
+        }
+        return dtbl.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => dtbl.Rows[0][c].ToString());
     }
 }

@@ -118,4 +118,14 @@ public class OPBillingTests
         Assert.Equal(HttpStatusCode.Found, response.StatusCode);
         Assert.EndsWith("/Login.aspx", response.Headers.Location!.ToString());
     }
+
+    [Fact]
+    public async Task PatientLookupGivesTheNameAndInsurerOrNullForAnUnknownNumber()
+    {
+        HttpClient client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/") };
+        Func<string, Task<string>> lookUp = async ptno => await (await client.PostAsync("OPBilling.aspx/GetPatient",
+            new StringContent("{\"ptno\":\"" + ptno + "\"}", System.Text.Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
+        Assert.Equal("{\"d\":{\"PT_NAME\":\"Ravi Kumar\",\"CUC_CODE\":\"CU2\",\"CUC_NAME\":\"Star Insurance\"}}", await lookUp("P2"));
+        Assert.Equal("{\"d\":null}", await lookUp("P404"));
+    }
 }
