@@ -3,6 +3,8 @@
 <html>
 <head>
     <title>OP Billing</title>
+    <script src="node_modules/jquery/dist/jquery.min.js"></script>
+    <script src="Scripts/OPBilling.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
@@ -12,7 +14,7 @@
         Date <span id="lblBillDate" runat="server"></span>
     </p>
     <p>
-        Patient No <input type="text" id="txtPatientID" runat="server" />
+        Patient No <input type="text" id="txtPatientID" runat="server" /> <span id="lblPatientName"></span>
         Customer <input type="text" id="txtCustomer" runat="server" />
         <span id="lblinsurance" runat="server"></span>
     </p>
