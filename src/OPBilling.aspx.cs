@@ -594,11 +594,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
         txtPatientID.Value = drBill["RPC_PTNO"].ToString();
         hdptno.Value = txtPatientID.Value;
         hidPtId.Value = string.IsNullOrEmpty(id) ? txtPatientID.Value : id;
-        if (ddlBill.SelectedValue == "R")
-        {
-            txtCustomer.Value = drBill["CUC_NAME"].ToString();
-            hidCustCode.Value = drBill["RPC_CUCODE"].ToString();
-        }
         DataTable dtbLines = OPBillBLL.GetBillLines(rpcslno);
         RptProcedReq.DataSource = dtbLines;
         RptProcedReq.DataBind();
@@ -614,6 +609,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
         lblNet.InnerHtml = Strings.FormatNumber(net, Convert.ToInt32(decimalCount), TriState.UseDefault, TriState.UseDefault, TriState.False);
         if (ddlBill.SelectedValue == "R")
         {
+            txtCustomer.Value = drBill["CUC_NAME"].ToString();
+            hidCustCode.Value = drBill["RPC_CUCODE"].ToString();
             lblCreditAmount.InnerHtml = lblNet.InnerHtml;
         }
         else
