@@ -23,7 +23,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
     {
         try
         {
-            objGenFun.CheckSession();
+            _genFun.CheckSession();
             HospitalDto objDto = new HospitalDto();
             HospitalBLL objBLL = new HospitalBLL();
             Criteria objCri= new Criteria();
@@ -256,8 +256,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            GenFunction _generFun = _genFun;
-            _generFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
+            _genFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
         }
     }
 
@@ -383,8 +382,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            GenFunction _generFun = _genFun;
-            _generFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
+            _genFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
             return "";
         }
     }
@@ -455,8 +453,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            GenFunction _generFun = objGenFun;
-            _generFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
+            _genFun.AddToLogFile("Method : " + System.Reflection.MethodInfo.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
         }
     }
 

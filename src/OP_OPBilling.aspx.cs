@@ -12,7 +12,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
     decimal decimalCount = 0;
     GenFunction _genFun = new GenFunction();
     private string FinYr;
-    GenFunction objGenFun = new GenFunction();
     private SettingsBLL SettingsBll = new SettingsBLL();
     DataTable _DtData = new DataTable();
     DataTable opbilloutlet = new DataTable();
