@@ -167,8 +167,4 @@ namespace Cylaza.Sysatro.CAS.Domain
             return SqlHelper.ExecuteDataTable("SELECT DA_CODE, DAC_DESC FROM DISCAUTHORITY WHERE DA_USERCODE = @p0", userCode);
         }
     }
-
-    public class IPProcRequestBLL
-    {
-    }
 }

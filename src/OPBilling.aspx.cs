@@ -24,10 +24,9 @@ public partial class OP_OPBilling : System.Web.UI.Page
         try
         {
             _genFun.CheckSession();
-            HospitalDto objDto = new HospitalDto();
             HospitalBLL objBLL = new HospitalBLL();
             Criteria objCri= new Criteria();
-            objDto = objBLL.Retrieve(objCri).ElementAtOrDefault(0);
+            HospitalDto objDto = objBLL.Retrieve(objCri).ElementAtOrDefault(0);
             // The decimal count comes from the first hospital row; with no rows ElementAtOrDefault
             // gives null and the exception is only logged by the catch below.
             decimalCount = Convert.ToDecimal(objDto.HospitalDecimal);
@@ -97,8 +96,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
                 hdnrpccancel.Value = "";
                 LoadAuthority(Session["UserCode"].ToString());
 
-                DataTable dtbDate = new DataTable();
-                dtbDate = OPBillBLL.GetDate();
+                DataTable dtbDate = OPBillBLL.GetDate();
                 if (dtbDate.Rows.Count > 0)
                 {
                     // The working date from the table is rewritten as dd/MM/yyyy and parsed back
@@ -172,10 +170,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
                     setsearchvalueBtn_Click(sender, e);
                 }
                 DisableControls();
-                DataTable dtbldropdown = new DataTable();
                 OPAdvanceBLL objopadvBLL=new OPAdvanceBLL();
-                dtbldropdown.Clear();
-                dtbldropdown = objopadvBLL.GetBankPaymentDetails();
+                DataTable dtbldropdown = objopadvBLL.GetBankPaymentDetails();
                 if (dtbldropdown.Rows.Count > 0)
                 {
                     ddlBankpymt.DataSource = dtbldropdown;
@@ -186,7 +182,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
                 // "--Select--" with value "0" is added whether or not rows came back, so each list
                 // always has a first item the script can treat as no choice.
                 ddlBankpymt.Items.Insert(0, new System.Web.UI.WebControls.ListItem("--Select--", "0"));
-                dtbldropdown.Clear();
                 dtbldropdown = objopadvBLL.GetBankDetails();
                 if (dtbldropdown.Rows.Count > 0)
                 {
@@ -196,7 +191,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
                     ddlBank.DataBind();
                 }
                 ddlBank.Items.Insert(0, new System.Web.UI.WebControls.ListItem("--Select--", "0"));
-                dtbldropdown.Clear();
                 dtbldropdown = objopadvBLL.GetSwipemachines();
                 if (dtbldropdown.Rows.Count > 0)
                 {
@@ -266,9 +260,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
     /// </summary>
     private void LoadTaxSettings()
         {
-            DataTable dtbl = new DataTable();
             HospitalBLL objBill = new HospitalBLL();
-            dtbl = objBill.GetTaxSettings(Convert.ToString(Session["HoCode"]));
+            DataTable dtbl = objBill.GetTaxSettings(Convert.ToString(Session["HoCode"]));
             if (dtbl != null && dtbl.Rows.Count > 0)
             {
                 hdnTaxMode.Value = Convert.ToString(Interaction.IIf(Information.IsDBNull(dtbl.Rows[0]["MHC_GST"]), "N", dtbl.Rows[0]["MHC_GST"]));
@@ -302,7 +295,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
             {
                 hidRateedit.Value = "N";
             }
-            riCtrl = null;
         }
     }
 
@@ -312,10 +304,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
     /// </summary>
     private void LoadAuthority(string usercode)
     {
-        DataTable dtbl = new DataTable();
         OPAdvanceBLL objOpadvBLL = new OPAdvanceBLL();
-        dtbl = new DataTable();
-        dtbl = objOpadvBLL.GetDiscountAuthority(usercode);
+        DataTable dtbl = objOpadvBLL.GetDiscountAuthority(usercode);
         DdlAuthority.DataSource = dtbl;
         DdlAuthority.DataTextField = "DAC_DESC";
         DdlAuthority.DataValueField = "DA_CODE";
@@ -328,14 +318,12 @@ public partial class OP_OPBilling : System.Web.UI.Page
     /// </summary>
     private string GetFinYear()
     {
-        string retVal;
+        string retVal = "";
         OPBillBLL _Opbill = new OPBillBLL();
-        retVal = "";
         try
         {
-            DataTable dtbDate = new DataTable();
             string wDateTime;
-            dtbDate = _Opbill.GetDate();
+            DataTable dtbDate = _Opbill.GetDate();
             if (dtbDate.Rows.Count > 0)
             {
                 wDateTime = Convert.ToDateTime(dtbDate.Rows[0]["opd_wdate"].ToString()).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
@@ -347,16 +335,14 @@ public partial class OP_OPBilling : System.Web.UI.Page
             {
                 wDateTime = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
             }
-            DateTime dBillDate = default(DateTime);
+            DateTime BillDate = default(DateTime);
             // A date that cannot be parsed throws, and the catch then logs it and returns an empty
             // string.
-            if (!_genFun.ConvertToDate(wDateTime,ref dBillDate,"dd/MM/yyyy"))
+            if (!_genFun.ConvertToDate(wDateTime,ref BillDate,"dd/MM/yyyy"))
             {
                 throw new Exception("Invalid Date COnversion");
             }
-            DateTime BillDate = dBillDate;
-            int FromMonth = 0;
-            FromMonth = _Opbill.GetHON_FMONTH();
+            int FromMonth = _Opbill.GetHON_FMONTH();
             // A financial year starting in month 1 is a calendar year and is labelled with the
             // four-digit year, for example "2024".
             if (FromMonth == 1)
@@ -395,8 +381,6 @@ public partial class OP_OPBilling : System.Web.UI.Page
         try
         {
             DataTable _dtab = new DataTable();
-            IPProcRequestBLL objReqBal = new IPProcRequestBLL();
-            _dtab = new DataTable();
             _dtab.Columns.Add("Slno");
             _dtab.Columns.Add("Procedure");
             _dtab.Columns.Add("Doctor");
