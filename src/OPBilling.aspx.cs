@@ -40,7 +40,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
                 // Bill type options come from the parameters of this hospital and OP counter, and
                 // only the first row is read.
                 DataTable dtablebilloption = _registrationBLL.GetParamDataSub(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["OpCounter"]));
-                if ((dtablebilloption.Rows.Count > 0))
+                if (dtablebilloption.Rows.Count > 0)
                 {            
                     DataTable dtbilltype = new DataTable();
                     dtbilltype.Columns.Add("desc");
@@ -81,8 +81,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
                     // With no parameter row the list is never bound, and the bill number lookup
                     // below then receives an empty selected value.
                     ddlBill.DataSource = dtbilltype;
-                    ddlBill.DataTextField = dtbilltype.Columns["desc"].ToString();
-                    ddlBill.DataValueField = dtbilltype.Columns["value"].ToString();
+                    ddlBill.DataTextField = "desc";
+                    ddlBill.DataValueField = "value";
                     ddlBill.DataBind();
                 }
 
@@ -120,7 +120,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
                 }
                 // The bill number depends on the selected bill type, so the bill type list must be
                 // bound before this line.
-                lblBillNo.InnerText = OPBillBLL.GetRPNo(HttpContext.Current.Session["BLCode"].ToString(), ddlBill.SelectedValue.ToString(), Session["HoCode"].ToString());
+                lblBillNo.InnerText = OPBillBLL.GetRPNo(HttpContext.Current.Session["BLCode"].ToString(), ddlBill.SelectedValue, Session["HoCode"].ToString());
                 // An empty grid is bound here so the repeater header exists before Page_Load and
                 // editenable reach into RptProcedReq.Controls.
                 FillRepeater();
@@ -266,7 +266,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
             {
                 hdnTaxMode.Value = Convert.ToString(Interaction.IIf(Information.IsDBNull(dtbl.Rows[0]["MHC_GST"]), "N", dtbl.Rows[0]["MHC_GST"]));
                 hdnTaxonNet.Value = Convert.ToString(Interaction.IIf(Information.IsDBNull(dtbl.Rows[0]["MHC_TAXONNET"]), "N", dtbl.Rows[0]["MHC_TAXONNET"]));
-                hdnUserShift.Value = Convert.ToString(dtbl.Rows[0]["MHC_USERCASHSHIFT"] + "");
+                hdnUserShift.Value = dtbl.Rows[0]["MHC_USERCASHSHIFT"] + "";
                 // The original tax-on-net value is kept apart so client code can restore it after
                 // changing hdnTaxonNet.
                 hdnOrgTaxonNet.Value = hdnTaxonNet.Value;
@@ -281,7 +281,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
     {
         RegistrationBLL objBillBLL = new RegistrationBLL();
         DataTable dtbldepart = objBillBLL.GetPatientRegistrationDetails();
-        if ((dtbldepart.Rows.Count > 0))
+        if (dtbldepart.Rows.Count > 0)
         {
             // Reading the last repeater control throws if the repeater has no controls, so the
             // grid must be bound before this call.
@@ -347,11 +347,9 @@ public partial class OP_OPBilling : System.Web.UI.Page
             // four-digit year, for example "2024".
             if (FromMonth == 1)
             {
-                {
-                    retVal = Convert.ToString(BillDate.Year);
-                }
+                retVal = Convert.ToString(BillDate.Year);
             }
-            else if (Convert.ToInt32(BillDate.Month) >= FromMonth)
+            else if (BillDate.Month >= FromMonth)
             {
                 // On or after the start month the label is this two-digit year followed by the
                 // next: with a start month of 4, a May 2024 bill gives "2425".
@@ -449,7 +447,7 @@ public partial class OP_OPBilling : System.Web.UI.Page
     {
         // Bill numbers run per bill type, so the number must be fetched again for the new
         // selection.
-        lblBillNo.InnerText = OPBillBLL.GetRPNo(HttpContext.Current.Session["BLCode"].ToString(), ddlBill.SelectedValue.ToString(), Session["HoCode"].ToString());
+        lblBillNo.InnerText = OPBillBLL.GetRPNo(HttpContext.Current.Session["BLCode"].ToString(), ddlBill.SelectedValue, Session["HoCode"].ToString());
         
         // Columns are added to _DtData on each change, so it must hold no columns when this
         // handler runs or Columns.Add throws on a duplicate name.
@@ -535,10 +533,10 @@ public partial class OP_OPBilling : System.Web.UI.Page
         txtcashPOP.Value = "";
         txtpatpayPOP.Value = "";
         DisableControls();
-        hidadvance.Value = Convert.ToString(0);
+        hidadvance.Value = "0";
         // Cash and Complimentary bills have no customer, so the customer and insurance details are
         // cleared and the field is locked.
-        if (ddlBill.SelectedValue.ToString() == "C" | ddlBill.SelectedValue.ToString() == "M")
+        if (ddlBill.SelectedValue == "C" | ddlBill.SelectedValue == "M")
         {
             txtCustomer.Value = "";
             hidCustCode.Value = "";
