@@ -260,8 +260,8 @@ public partial class OP_OPBilling : System.Web.UI.Page
     /// </summary>
     private void LoadTaxSettings()
         {
-            HospitalBLL objBill = new HospitalBLL();
-            DataTable dtbl = objBill.GetTaxSettings(Convert.ToString(Session["HoCode"]));
+            HospitalBLL objHospitalBLL = new HospitalBLL();
+            DataTable dtbl = objHospitalBLL.GetTaxSettings(Convert.ToString(Session["HoCode"]));
             if (dtbl != null && dtbl.Rows.Count > 0)
             {
                 hdnTaxMode.Value = Convert.ToString(Interaction.IIf(Information.IsDBNull(dtbl.Rows[0]["MHC_GST"]), "N", dtbl.Rows[0]["MHC_GST"]));
@@ -279,15 +279,15 @@ public partial class OP_OPBilling : System.Web.UI.Page
     /// </summary>
     private void editenable()
     {
-        RegistrationBLL objBillBLL = new RegistrationBLL();
-        DataTable dtbldepart = objBillBLL.GetPatientRegistrationDetails();
-        if (dtbldepart.Rows.Count > 0)
+        RegistrationBLL objRegistrationBLL = new RegistrationBLL();
+        DataTable dtblRegistration = objRegistrationBLL.GetPatientRegistrationDetails();
+        if (dtblRegistration.Rows.Count > 0)
         {
             // Reading the last repeater control throws if the repeater has no controls, so the
             // grid must be bound before this call.
             Control riCtrl = RptProcedReq.Controls[RptProcedReq.Controls.Count - 1].Controls[0];
 
-            if (dtbldepart.Rows[0]["OPC_MODIFYRATE_BILLING"].ToString() == "Y")
+            if (dtblRegistration.Rows[0]["OPC_MODIFYRATE_BILLING"].ToString() == "Y")
             {
                 hidRateedit.Value = "Y";
             }
